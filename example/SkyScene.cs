@@ -1,0 +1,7 @@
+public static class SkyScene
+{
+    public static int Run(string[] args)
+    {
+        return 2;
+    }
+}
