@@ -56,8 +56,8 @@ public class CelestialCoordinates {
                 break;
             case CoordinateSystem.Ecliptic:
                 double rightAscension, declination;
-                // The obliquity is fixed at 23.34 degrees and does not vary with the date.
-                AstronomicUtilities.ConvertEclipticToEquatorial(out rightAscension, out declination, EclipticLongitude, EclipticLatitude, 23.34f);
+                // The obliquity is fixed at 23.44 degrees and does not vary with the date.
+                AstronomicUtilities.ConvertEclipticToEquatorial(out rightAscension, out declination, EclipticLongitude, EclipticLatitude, 23.44f);
                 AstronomicUtilities.ConvertEquatorialToHorizontal(out azimuth, out elevation, rightAscension, declination, julianDayUTC, localTime.HoursPastMidnight, geoCoordinates);
                 break;
             default:

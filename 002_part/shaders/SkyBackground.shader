@@ -1,0 +1,17 @@
+// Plain placeholder: black.
+Shader "RealisticSky/SkyBackground"
+{
+    SubShader
+    {
+        Pass
+        {
+            Cull Off ZWrite Off
+            CGPROGRAM
+            #pragma vertex vert_img
+            #pragma fragment frag
+            #include "UnityCG.cginc"
+            fixed4 frag(v2f_img i) : SV_Target { return fixed4(0, 0, 0, 1); }
+            ENDCG
+        }
+    }
+}
