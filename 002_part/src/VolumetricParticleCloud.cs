@@ -175,7 +175,7 @@ public class VolumetricParticleCloud : MonoBehaviour
 			else
 				originalColor = Color.Lerp(originalColor, midColor, delta);
 
-			originalColor.a = particles[i].color.a;
+			originalColor.a = particles[i].color.a / 255f;
 
 			particles[i].color = originalColor;
 		}

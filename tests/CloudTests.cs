@@ -1,0 +1,131 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class CloudTests
+{
+    public CloudTests()
+    {
+        Host.Reset();
+    }
+
+    static VolumetricParticleCloud MakeCloud(GameObject parent, Vector3 center, float halfSize, bool raycastOtherClouds)
+    {
+        GameObject cloudObject = new GameObject("Cloud");
+        if (parent != null)
+            cloudObject.transform.parent = parent.transform;
+        ParticleSystem particleSystem = cloudObject.AddComponent<ParticleSystem>();
+        particleSystem.simulationSpace = ParticleSystemSimulationSpace.World;
+        for (int i = 0; i < 512; i++)
+        {
+            ParticleSystem.Particle particle = new ParticleSystem.Particle();
+            particle.position = center + (new Vector3(i % 8, i / 8 % 8, i / 64) * (2f / 7f) - Vector3.one) * halfSize;
+            particle.color = new Color32(255, 255, 255, 128);
+            particle.startLifetime = 10f;
+            particle.lifetime = 10f;
+            particleSystem.Emit(particle);
+        }
+        VolumetricParticleCloud cloud = cloudObject.AddComponent<VolumetricParticleCloud>();
+        cloud.resolution = 8;
+        cloud.density = 16f;
+        cloud.iterations = 16;
+        cloud.raycastOtherClouds = raycastOtherClouds;
+        return cloud;
+    }
+
+    /// <summary>The cloud's particles ordered from the one nearest the light to the farthest.</summary>
+    static ParticleSystem.Particle[] ByDistanceToLight(VolumetricParticleCloud cloud, Light light)
+    {
+        ParticleSystem particleSystem = cloud.GetComponent<ParticleSystem>();
+        ParticleSystem.Particle[] particles = new ParticleSystem.Particle[particleSystem.particleCount];
+        particleSystem.GetParticles(particles);
+        return particles.OrderBy(p => Vector3.Dot(p.position, light.transform.forward)).ToArray();
+    }
+
+    static float Brightness(ParticleSystem.Particle particle)
+    {
+        return ((Color)particle.color).grayscale;
+    }
+
+    static Light AddBody(GameObject sky, PredefinedCelestialBodies.PredefinedCelestialBody kind, float intensity)
+    {
+        GameObject bodyObject = new GameObject(kind.ToString());
+        PredefinedCelestialBodies body = bodyObject.AddComponent<PredefinedCelestialBodies>();
+        body.celestialBody = kind;
+        Light light = bodyObject.AddComponent<Light>();
+        light.type = LightType.Directional;
+        light.intensity = intensity;
+        bodyObject.AddComponent<AutomaticSceneLighting>();
+        sky.GetComponent<NearCelestialBodies>().nearCelestialBodies.Add(body);
+        return light;
+    }
+
+    static GameObject MakeSky()
+    {
+        GameObject sky = new GameObject("Sky");
+        SkyRenderer skyRenderer = sky.AddComponent<SkyRenderer>();
+        skyRenderer.localTime = new UniversalTime(new DateTime(2026, 6, 21, 12, 0, 0).Ticks);
+        skyRenderer.observerLocation.latitude = 48.14f;
+        skyRenderer.observerLocation.longitude = 11.58f;
+        skyRenderer.observerLocation.timeZone = 1;
+        sky.AddComponent<CloudController>();
+        return sky;
+    }
+
+    [Fact]
+    public void S11_CloudIsLitByTheBrightestBodyAndKeepsItsAlpha()
+    {
+        GameObject sky = MakeSky();
+        Light sun = AddBody(sky, PredefinedCelestialBodies.PredefinedCelestialBody.Sun, 1f);
+        AddBody(sky, PredefinedCelestialBodies.PredefinedCelestialBody.Moon, 0.2f);
+        VolumetricParticleCloud cloud = MakeCloud(sky, Vector3.zero, 1f, false);
+        Host.Frame();
+        Assert.Null(cloud.illuminatingLight);
+        for (int i = 0; i < 3; i++)
+            Host.Frame();
+
+        Assert.Same(sun, cloud.illuminatingLight);
+        ParticleSystem.Particle[] particles = ByDistanceToLight(cloud, sun);
+        Assert.True(Brightness(particles[0]) > Brightness(particles[particles.Length - 1]) + 0.2f);
+        Assert.All(particles, p => Assert.Equal(128, p.color.a));
+    }
+
+    [Fact]
+    public void BrighterLightWinsWhereverItsBodyIsListed()
+    {
+        GameObject sky = MakeSky();
+        AddBody(sky, PredefinedCelestialBodies.PredefinedCelestialBody.Sun, 0.2f);
+        Light moon = AddBody(sky, PredefinedCelestialBodies.PredefinedCelestialBody.Moon, 1f);
+        VolumetricParticleCloud cloud = MakeCloud(sky, Vector3.zero, 1f, false);
+        Host.Frame();
+        Host.Frame();
+
+        Assert.Same(moon, cloud.illuminatingLight);
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void CloudBehindAnotherIsDarkenedOnlyWithRaycastOtherClouds(bool raycastOtherClouds)
+    {
+        Light light = new GameObject("Light").AddComponent<Light>();
+        light.type = LightType.Directional;
+        light.transform.forward = new Vector3(0.2f, -1f, 0.3f).normalized;
+        VolumetricParticleCloud front = MakeCloud(null, Vector3.zero, 1f, false);
+        VolumetricParticleCloud back = MakeCloud(null, light.transform.forward * 3f, 0.5f, raycastOtherClouds);
+        front.illuminatingLight = light;
+        back.illuminatingLight = light;
+        front.gameObject.SetActive(false);
+        Host.Frame();
+        float alone = Brightness(ByDistanceToLight(back, light)[0]);
+        front.gameObject.SetActive(true);
+        Host.Frame();
+        float shaded = Brightness(ByDistanceToLight(back, light)[0]);
+
+        if (raycastOtherClouds)
+            Assert.True(shaded < alone - 0.2f);
+        else
+            Assert.Equal(alone, shaded);
+    }
+}
