@@ -350,7 +350,7 @@ namespace UnityEngine.Rendering
                 case "GUI.Box":
                     return kind + " " + rect + " \"" + text + "\"";
                 case "Gizmos.DrawWireCube":
-                    return kind + " center " + matrix.GetColumn(3) + " size " + new Vector3(matrix[0, 0], matrix[1, 1], matrix[2, 2]);
+                    return kind + " center " + matrix.MultiplyPoint(Vector3.zero) + " size " + new Vector3(matrix[0, 0], matrix[1, 1], matrix[2, 2]);
                 default:
                     return kind + (mesh == null ? "" : " " + mesh.name) + (material == null ? "" : " " + shaderName) + (camera == null ? "" : " camera " + camera.gameObject.name);
             }
