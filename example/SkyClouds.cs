@@ -28,7 +28,7 @@ public static class SkyClouds
     /// <summary>
     /// A world-space block of Side^3 fresh particles, 2 * halfSize on each side, at half alpha.
     /// </summary>
-    static GameObject MakeCloud(GameObject sky, string name, Vector3 center, float halfSize, bool raycastOtherClouds)
+    public static GameObject MakeCloud(GameObject sky, string name, Vector3 center, float halfSize, bool raycastOtherClouds)
     {
         GameObject cloudObject = new GameObject(name);
         cloudObject.transform.parent = sky.transform;

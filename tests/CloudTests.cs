@@ -12,26 +12,7 @@ public class CloudTests
 
     static VolumetricParticleCloud MakeCloud(GameObject parent, Vector3 center, float halfSize, bool raycastOtherClouds)
     {
-        GameObject cloudObject = new GameObject("Cloud");
-        if (parent != null)
-            cloudObject.transform.parent = parent.transform;
-        ParticleSystem particleSystem = cloudObject.AddComponent<ParticleSystem>();
-        particleSystem.simulationSpace = ParticleSystemSimulationSpace.World;
-        for (int i = 0; i < 512; i++)
-        {
-            ParticleSystem.Particle particle = new ParticleSystem.Particle();
-            particle.position = center + (new Vector3(i % 8, i / 8 % 8, i / 64) * (2f / 7f) - Vector3.one) * halfSize;
-            particle.color = new Color32(255, 255, 255, 128);
-            particle.startLifetime = 10f;
-            particle.lifetime = 10f;
-            particleSystem.Emit(particle);
-        }
-        VolumetricParticleCloud cloud = cloudObject.AddComponent<VolumetricParticleCloud>();
-        cloud.resolution = 8;
-        cloud.density = 16f;
-        cloud.iterations = 16;
-        cloud.raycastOtherClouds = raycastOtherClouds;
-        return cloud;
+        return SkyClouds.MakeCloud(parent, "Cloud", center, halfSize, raycastOtherClouds).GetComponent<VolumetricParticleCloud>();
     }
 
     /// <summary>The cloud's particles ordered from the one nearest the light to the farthest.</summary>
@@ -112,8 +93,9 @@ public class CloudTests
         Light light = new GameObject("Light").AddComponent<Light>();
         light.type = LightType.Directional;
         light.transform.forward = new Vector3(0.2f, -1f, 0.3f).normalized;
-        VolumetricParticleCloud front = MakeCloud(null, Vector3.zero, 1f, false);
-        VolumetricParticleCloud back = MakeCloud(null, light.transform.forward * 3f, 0.5f, raycastOtherClouds);
+        GameObject clouds = new GameObject("Clouds");
+        VolumetricParticleCloud front = MakeCloud(clouds, Vector3.zero, 1f, false);
+        VolumetricParticleCloud back = MakeCloud(clouds, light.transform.forward * 3f, 0.5f, raycastOtherClouds);
         front.illuminatingLight = light;
         back.illuminatingLight = light;
         front.gameObject.SetActive(false);
