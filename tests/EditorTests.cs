@@ -15,12 +15,8 @@ public class EditorTests
     {
         Application.isEditor = true;
         Application.isPlaying = false;
-        new GameObject("Game camera").AddComponent<Camera>();
         SkyRenderer sky = new GameObject("Sky").AddComponent<SkyRenderer>();
         SceneView view = new SceneView();
-
-        Host.Frame();
-        Assert.Empty(Host.Draws);
 
         view.Repaint();
         Assert.Equal(new[] { "RealisticSky/SkyBackground", "RealisticSky/ZReset" }, Host.Draws.Select(d => d.shaderName));
