@@ -21,7 +21,6 @@ namespace UnityEngine
         public static Color black => new Color(0, 0, 0, 1);
         public static Color white => new Color(1, 1, 1, 1);
         public static Color red => new Color(1, 0, 0, 1);
-        public static Color clear => new Color(0, 0, 0, 0);
 
         public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
 

@@ -14,7 +14,6 @@ namespace UnityEngine
             distance = -Vector3.Dot(normal, inPoint);
         }
 
-        public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(normal, point) + distance;
 
         ///<summary>enter is set even when negative (the ray points away); returns enter > 0.</summary>
         public bool Raycast(Ray ray, out float enter)

@@ -37,7 +37,6 @@ namespace UnityEngine
             t[3, i] = v.w;
         }
 
-        public Vector4 GetRow(int i) => new Vector4(t[0, i], t[1, i], t[2, i], t[3, i]);
         public Vector4 GetColumn(int i) => new Vector4(t[i, 0], t[i, 1], t[i, 2], t[i, 3]);
 
         public Vector3 MultiplyPoint(Vector3 p)

@@ -351,16 +351,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
         /// <summary>
         /// Turns about the object's own axes by the Euler angles in degrees.
         /// </summary>

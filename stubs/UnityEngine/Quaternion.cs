@@ -86,12 +86,6 @@ namespace UnityEngine
         public static Quaternion AngleAxis(float angle, Vector3 axis) => axis.sqrMagnitude == 0 ? identity
             : new Quaternion(Num.Quaternion.CreateFromAxisAngle(axis.normalized.N, angle * Mathf.Deg2Rad));
 
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float d = MathF.Min(MathF.Abs(Num.Quaternion.Dot(a.N, b.N)), 1);
-            return d > 1 - 1e-6f ? 0 : MathF.Acos(d) * 2 * Mathf.Rad2Deg;
-        }
-
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(a.N * b.N);
         public static Vector3 operator *(Quaternion q, Vector3 v) => new Vector3(Num.Vector3.Transform(v.N, q.N));
 
