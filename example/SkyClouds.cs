@@ -62,7 +62,7 @@ public static class SkyClouds
             return;
         }
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Clouds lit by: {0} ({1} light, intensity {2:0.###}, colour {3})",
-            light.gameObject.name, light.type, light.intensity, Format(light.color)));
+            light.gameObject.name, light.type, light.intensity, light.color));
         Vector3 towardLight = -light.transform.forward;
         foreach (GameObject cloudObject in clouds)
         {
@@ -72,7 +72,7 @@ public static class SkyClouds
             particleSystem.GetParticles(particles);
             Array.Sort(particles, (x, y) => Vector3.Dot(y.position, towardLight).CompareTo(Vector3.Dot(x.position, towardLight)));
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} (raycastOtherClouds {1}, centre {2}, {3} particles):",
-                cloudObject.name, cloud.raycastOtherClouds, Format(cloud.center), particles.Length));
+                cloudObject.name, cloud.raycastOtherClouds, cloud.center, particles.Length));
             PrintParticle("nearest the light ", particles[0]);
             PrintParticle("farthest from it  ", particles[particles.Length - 1]);
         }
@@ -82,16 +82,6 @@ public static class SkyClouds
     {
         Color32 c = particle.color;
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0} at {1}: colour ({2}, {3}, {4}) alpha {5}",
-            label, Format(particle.position), c.r, c.g, c.b, c.a));
-    }
-
-    static string Format(Vector3 v)
-    {
-        return string.Format(CultureInfo.InvariantCulture, "({0:0.00}, {1:0.00}, {2:0.00})", v.x, v.y, v.z);
-    }
-
-    static string Format(Color c)
-    {
-        return string.Format(CultureInfo.InvariantCulture, "RGBA({0:0.000}, {1:0.000}, {2:0.000}, {3:0.000})", c.r, c.g, c.b, c.a);
+            label, particle.position, c.r, c.g, c.b, c.a));
     }
 }
