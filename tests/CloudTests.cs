@@ -73,6 +73,20 @@ public class CloudTests
     }
 
     [Fact]
+    public void CloudAwayFromTheOrigin_ShadesItsFarSide()
+    {
+        Light light = new GameObject("Light").AddComponent<Light>();
+        light.type = LightType.Directional;
+        light.transform.forward = new Vector3(0.2f, -1f, 0.3f).normalized;
+        VolumetricParticleCloud cloud = MakeCloud(new GameObject("Clouds"), new Vector3(10f, 0f, 0f), 1f, false);
+        cloud.illuminatingLight = light;
+        Host.Frame();
+
+        ParticleSystem.Particle[] particles = ByDistanceToLight(cloud, light);
+        Assert.True(Brightness(particles[0]) > Brightness(particles[particles.Length - 1]) + 0.2f);
+    }
+
+    [Fact]
     public void BrighterLightWinsWhereverItsBodyIsListed()
     {
         GameObject sky = MakeSky();

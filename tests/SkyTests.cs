@@ -145,6 +145,15 @@ public class SkyTests
     }
 
     [Fact]
+    public void SkyCoordinates_CountSiderealTimeFromJ2000()
+    {
+        HorizontalCoordinates sirius = new CelestialCoordinates(101.29f, -16.72f, Coords.Equatorial).GetHorizontalCoordinates(At("2026-06-21T12:00"), Munich);
+
+        Assert.InRange(sirius.Azimuth, 163.9f, 164.6f);
+        Assert.InRange(sirius.Elevation, 23.5f, 24f);
+    }
+
+    [Fact]
     public void EclipticCoordinates_UseTheEarthsObliquity()
     {
         UniversalTime time = At("2026-06-21T12:00");

@@ -9,7 +9,7 @@ public class AstronomicUtilities {
         double hourAngleInDegrees;
 
         double latitudeInRadians = geoCoordinates.latitude * deg2Rad;
-        double daysSince2000 = julianDayUTC - 2451543.5;
+        double daysSince2000 = julianDayUTC - 2451545.0;
 
         // Local hours minus the time zone give UT hours, e.g. 14.0 at zone +2 gives 12.0.
         double UT = hoursAfterMidnight - geoCoordinates.timeZone;

@@ -416,12 +416,12 @@ public class VolumetricParticleCloud : MonoBehaviour
 
 		size *= 0.5f;
 
-		planes[0] = new Plane(center + new Vector3(size.x, 0, 0), Vector3.right);
-		planes[1] = new Plane(center - new Vector3(size.x, 0, 0), Vector3.left);
-		planes[2] = new Plane(center + new Vector3(0, size.y, 0), Vector3.up);
-		planes[3] = new Plane(center - new Vector3(0, size.y, 0), Vector3.down);
-		planes[4] = new Plane(center + new Vector3(0, 0, size.z), Vector3.forward);
-		planes[5] = new Plane(center - new Vector3(0, 0, size.z), Vector3.back);
+		planes[0] = new Plane(Vector3.right, center + new Vector3(size.x, 0, 0));
+		planes[1] = new Plane(Vector3.left, center - new Vector3(size.x, 0, 0));
+		planes[2] = new Plane(Vector3.up, center + new Vector3(0, size.y, 0));
+		planes[3] = new Plane(Vector3.down, center - new Vector3(0, size.y, 0));
+		planes[4] = new Plane(Vector3.forward, center + new Vector3(0, 0, size.z));
+		planes[5] = new Plane(Vector3.back, center - new Vector3(0, 0, size.z));
 
 		int intersections = 0;
 
