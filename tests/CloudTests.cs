@@ -24,6 +24,14 @@ public class CloudTests
         return particles.OrderBy(p => Vector3.Dot(p.position, light.transform.forward)).ToArray();
     }
 
+    static Light DirectionalLight()
+    {
+        Light light = new GameObject("Light").AddComponent<Light>();
+        light.type = LightType.Directional;
+        light.transform.forward = new Vector3(0.2f, -1f, 0.3f).normalized;
+        return light;
+    }
+
     static float Brightness(ParticleSystem.Particle particle)
     {
         return ((Color)particle.color).grayscale;
@@ -75,9 +83,7 @@ public class CloudTests
     [Fact]
     public void CloudAwayFromTheOrigin_ShadesItsFarSide()
     {
-        Light light = new GameObject("Light").AddComponent<Light>();
-        light.type = LightType.Directional;
-        light.transform.forward = new Vector3(0.2f, -1f, 0.3f).normalized;
+        Light light = DirectionalLight();
         VolumetricParticleCloud cloud = MakeCloud(new GameObject("Clouds"), new Vector3(10f, 0f, 0f), 1f, false);
         cloud.illuminatingLight = light;
         Host.Frame();
@@ -104,9 +110,7 @@ public class CloudTests
     [InlineData(false)]
     public void CloudBehindAnotherIsDarkenedOnlyWithRaycastOtherClouds(bool raycastOtherClouds)
     {
-        Light light = new GameObject("Light").AddComponent<Light>();
-        light.type = LightType.Directional;
-        light.transform.forward = new Vector3(0.2f, -1f, 0.3f).normalized;
+        Light light = DirectionalLight();
         GameObject clouds = new GameObject("Clouds");
         VolumetricParticleCloud front = MakeCloud(clouds, Vector3.zero, 1f, false);
         VolumetricParticleCloud back = MakeCloud(clouds, light.transform.forward * 3f, 0.5f, raycastOtherClouds);

@@ -175,12 +175,7 @@ namespace UnityEngine
 
         public T GetComponent<T>()
         {
-            foreach (Component component in components)
-            {
-                if (component is T && !component.destroyed)
-                    return (T)(object)component;
-            }
-            return default(T);
+            return (T)(object)GetComponent(typeof(T));
         }
 
         public Component GetComponent(Type type)
