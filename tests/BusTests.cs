@@ -34,6 +34,20 @@ public class BusTests
     }
 
     [Theory]
+    [InlineData(typeof(Traffic), 7)]
+    [InlineData(typeof(Traffic1), 11)]
+    public void CarThatReachesItsLastWaypointKeepsItsHeading(Type mover, int count)
+    {
+        GameObject car = Car(mover, 30f);
+        Waypoint(mover, car, count, new Vector3(0, 0, -6f), false);
+        for (int frame = 0; frame < 60; frame++)
+            Host.Frame();
+
+        Assert.Equal(new Vector3(0, 0, -6f), car.transform.position);
+        Assert.InRange(car.transform.eulerAngles.y, 170f, 190f);
+    }
+
+    [Theory]
     [InlineData("Traffic", true)]
     [InlineData("Player", false)]
     public void WaypointIsConsumedOnlyByTraffic(string tag, bool consumed)

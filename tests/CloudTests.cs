@@ -93,6 +93,23 @@ public class CloudTests
     }
 
     [Fact]
+    public void FlatCloudIsLitAcrossItsLayer()
+    {
+        Light light = DirectionalLight();
+        VolumetricParticleCloud cloud = MakeCloud(new GameObject("Clouds"), Vector3.zero, 1f, false);
+        cloud.illuminatingLight = light;
+        ParticleSystem particleSystem = cloud.GetComponent<ParticleSystem>();
+        ParticleSystem.Particle[] particles = new ParticleSystem.Particle[particleSystem.particleCount];
+        particleSystem.GetParticles(particles);
+        for (int i = 0; i < particles.Length; i++)
+            particles[i].position = Vector3.Scale(particles[i].position, new Vector3(1f, 0f, 1f));
+        particleSystem.SetParticles(particles, particles.Length);
+        Host.Frame();
+
+        Assert.All(ByDistanceToLight(cloud, light), p => Assert.True(Brightness(p) > 0.2f));
+    }
+
+    [Fact]
     public void BrighterLightWinsWhereverItsBodyIsListed()
     {
         GameObject sky = MakeSky();
@@ -106,14 +123,16 @@ public class CloudTests
     }
 
     [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void CloudBehindAnotherIsDarkenedOnlyWithRaycastOtherClouds(bool raycastOtherClouds)
+    [InlineData(true, 0f)]
+    [InlineData(true, 20f)]
+    [InlineData(false, 0f)]
+    public void CloudBehindAnotherIsDarkenedOnlyWithRaycastOtherClouds(bool raycastOtherClouds, float lightX)
     {
         Light light = DirectionalLight();
+        light.transform.position = new Vector3(lightX, 0f, 0f);
         GameObject clouds = new GameObject("Clouds");
         VolumetricParticleCloud front = MakeCloud(clouds, Vector3.zero, 1f, false);
-        VolumetricParticleCloud back = MakeCloud(clouds, light.transform.forward * 3f, 0.5f, raycastOtherClouds);
+        VolumetricParticleCloud back = MakeCloud(clouds, light.transform.forward * 6f, 0.5f, raycastOtherClouds);
         front.illuminatingLight = light;
         back.illuminatingLight = light;
         front.gameObject.SetActive(false);

@@ -214,7 +214,7 @@ public class SkyTests
     [Theory]
     [InlineData(SkyRenderer.CameraMode.All, "A B")]
     [InlineData(SkyRenderer.CameraMode.OnlyListed, "B")]
-    [InlineData(SkyRenderer.CameraMode.IncludeListed, "B A B")]
+    [InlineData(SkyRenderer.CameraMode.IncludeListed, "B A")]
     [InlineData(SkyRenderer.CameraMode.IgnoreListed, "A")]
     [InlineData(SkyRenderer.CameraMode.OnlyForwardRendering, "A")]
     public void CameraMode_PicksTheCamerasToDrawFor(SkyRenderer.CameraMode mode, string expected)

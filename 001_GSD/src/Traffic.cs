@@ -77,8 +77,11 @@ public class Traffic : MonoBehaviour {
 			Debug.Log("Not here");
 			transform.position = Vector3.MoveTowards(transform.position,direction7.position,step);
 				Direction = (direction7.position - transform.position).normalized;
+			// At the waypoint there is no direction left, so the car keeps its heading.
+			if(Direction != Vector3.zero){
 			Rotation = Quaternion.LookRotation(Direction);
 			transform.rotation = Quaternion.Slerp(transform.rotation,Rotation,step);
+			}
 	}
 
 		

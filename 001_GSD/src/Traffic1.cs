@@ -105,8 +105,11 @@ public class Traffic1 : MonoBehaviour {
 		if(this.direction1 ==null && this.direction2 == null && this.direction3 == null && this.direction4 == null && this.direction5 == null && this.direction6 == null && this.direction7 == null && this.direction8 == null && this.direction9 == null && this.direction10 == null){
 			transform.position = Vector3.MoveTowards(transform.position,direction11.position,step);
 			Direction = (direction11.position - transform.position).normalized;
-			Rotation = Quaternion.LookRotation(Direction);
-			transform.rotation = Quaternion.Slerp(transform.rotation,Rotation,step);
+			// At the waypoint there is no direction left, so the car keeps its heading.
+			if(Direction != Vector3.zero){
+				Rotation = Quaternion.LookRotation(Direction);
+				transform.rotation = Quaternion.Slerp(transform.rotation,Rotation,step);
+			}
 		}
 		}
 

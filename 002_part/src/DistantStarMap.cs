@@ -94,6 +94,9 @@ public class DistantStarMap : SkyComponent
 	{
 		Material mat = skyMapMaterial.GetMaterial();
 
+		if(mat == null)
+			return null;
+
 		mat.color = brightness * Color.white;
 		mat.mainTexture = texture;
 

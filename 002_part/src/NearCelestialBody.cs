@@ -39,6 +39,12 @@ public class NearCelestialBody : CelestialBody
         return material;
     }
 
+    void OnDestroy()
+    {
+        if (material != null)
+            DestroyImmediate(material);
+    }
+
     public MaterialPropertyBlock GetEmissiveMaterialProperties()
     {
         MaterialPropertyBlock properties = new MaterialPropertyBlock();

@@ -61,11 +61,11 @@ public class SkyRenderer : MonoBehaviour
                 break;
             case CameraMode.IncludeListed:
                 camerasInternal.AddRange(cameraList.ToArray());
-                camerasInternal.AddRange(Camera.allCameras);
+                camerasInternal.AddRange(System.Array.FindAll(Camera.allCameras, obj => !cameraList.Contains(obj)));
                 break;
             case CameraMode.OnlyForwardRendering:
                 camerasInternal.AddRange(Camera.allCameras);
-                camerasInternal.RemoveAll(obj => (obj.actualRenderingPath == RenderingPath.DeferredLighting));
+                camerasInternal.RemoveAll(obj => (obj.actualRenderingPath == RenderingPath.DeferredLighting || obj.actualRenderingPath == RenderingPath.DeferredShading));
                 break;
         }
         

@@ -68,12 +68,12 @@ public class VolumetricParticleCloud : MonoBehaviour
 		int particleCount = GetComponent<ParticleSystem>().particleCount;
 
 		Vector3 locSize = Vector3.one;
-		locSize.x = locSize.x / this.size.x;
-		locSize.y = locSize.y / this.size.y;
-		locSize.z = locSize.z / this.size.z;
+		locSize.x = locSize.x / Mathf.Max(this.size.x, 0.0001f);
+		locSize.y = locSize.y / Mathf.Max(this.size.y, 0.0001f);
+		locSize.z = locSize.z / Mathf.Max(this.size.z, 0.0001f);
 		locSize *= resolution;
 
-		int arrayLimit = resolution - 1;
+		int arrayLimit = resolution;
 
 		float delta = Time.deltaTime * 10;
 
@@ -220,7 +220,8 @@ public class VolumetricParticleCloud : MonoBehaviour
 			}
 		}
 
-		Vector3 averageSize = new Vector3(1f / size.x, 1f / size.y, 1f / size.z);
+		// A flat cloud or a single particle has no extent along an axis; a tiny one keeps the scale finite.
+		Vector3 averageSize = new Vector3(1f / Mathf.Max(size.x, 0.0001f), 1f / Mathf.Max(size.y, 0.0001f), 1f / Mathf.Max(size.z, 0.0001f));
 		float alphaMult = 1f / particleCount / 255f * resolution * resolution;
 
 		averageSize *= (resolution - 1);
@@ -299,7 +300,9 @@ public class VolumetricParticleCloud : MonoBehaviour
 				if(cloud == this)
 					continue;
 
-				if(DistancePointLine(this.center, illuminatingLight.transform.position, cloud.center) > (cloud.size.magnitude + this.size.magnitude) * 0.75f)
+				// A directional light has no position; its light comes along -forward.
+				Vector3 lightPosition = illuminatingLight.type == LightType.Directional ? this.center - illuminatingLight.transform.forward * Vector3.Distance(this.center, cloud.center) : illuminatingLight.transform.position;
+				if(DistancePointLine(this.center, lightPosition, cloud.center) > (cloud.size.magnitude + this.size.magnitude) * 0.75f)
 					continue;
 
 				UpdateIntegratedDensityForCloud(cloud);
@@ -459,6 +462,11 @@ public class VolumetricParticleCloud : MonoBehaviour
 		}
 
 		return intersections;
+	}
+
+	void OnDisable ()
+	{
+		sceneClouds.Remove(this);
 	}
 
 	void OnDrawGizmosSelected ()
