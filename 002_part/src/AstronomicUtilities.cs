@@ -24,21 +24,20 @@ public class AstronomicUtilities {
 
         declination = declination * deg2Rad;
 
-        double sinDelta, cosh, cosA, cosE, cosHourAngle;
+        double sinDelta, sinLatitude, cosLatitude, cosE, cosHourAngle;
 
         sinDelta = Math.Sin(declination);
-        // Despite the names, cosh holds the sine of the latitude and cosA holds its cosine.
-        cosh = Math.Sin(latitudeInRadians);
-        cosA = Math.Cos(latitudeInRadians);
+        sinLatitude = Math.Sin(latitudeInRadians);
+        cosLatitude = Math.Cos(latitudeInRadians);
         cosHourAngle = Math.Cos(hourAngleInDegrees * deg2Rad);
 
-        double sinElevation = sinDelta * cosh + Math.Cos(declination) * cosA * cosHourAngle;
+        double sinElevation = sinDelta * sinLatitude + Math.Cos(declination) * cosLatitude * cosHourAngle;
 
         elevation = Math.Asin(sinElevation);
         cosE = Math.Cos(elevation);
 
-        double AZ = (sinDelta - Math.Sin(elevation) * cosh) / (cosE * cosA);
-        double azimuthInRadians = Math.Acos(AZ);
+        double cosAzimuth = (sinDelta - Math.Sin(elevation) * sinLatitude) / (cosE * cosLatitude);
+        double azimuthInRadians = Math.Acos(cosAzimuth);
         double azimuthInDegrees = azimuthInRadians * rad2Deg;
 
         // Acos only gives 0 to 180 degrees, so the sign of the hour angle's sine picks the side.
@@ -51,10 +50,10 @@ public class AstronomicUtilities {
         elevation = elevation * rad2Deg;
     }
 
-    public static void ConvertEclipticToEquatorial(out double rightAscension, out double declination, double eclipticLongitude, double eclipticLatitude, double ecliptOblig) {
+    public static void ConvertEclipticToEquatorial(out double rightAscension, out double declination, double eclipticLongitude, double eclipticLatitude, double eclipticObliquity) {
         double eclLonInRad = eclipticLongitude * deg2Rad;
         double eclLatInRad = eclipticLatitude * deg2Rad;
-        double eclObl = ecliptOblig * deg2Rad;
+        double eclObl = eclipticObliquity * deg2Rad;
 
         declination = Math.Asin(Math.Sin(eclLatInRad) * Math.Cos(eclObl) + Math.Cos(eclLatInRad) * Math.Sin(eclObl) * Math.Sin(eclLonInRad)) * rad2Deg;
         // Atan2 returns values in (-180, 180], so the right ascension lands in [-90, 270) degrees
