@@ -101,9 +101,7 @@ public class Atmosphere : SkyComponent
 
 	public Color GetNormalizedLightColor(SkyRenderer skyRenderer, NearCelestialBody lightSource, Vector3 viewDir, Camera currentCamera)
 	{
-		Color col = Color.black;
-
-		col = GetLightColor(skyRenderer, lightSource, viewDir, currentCamera);
+		Color col = GetLightColor(skyRenderer, lightSource, viewDir, currentCamera);
 		col += GetLightColor(skyRenderer, lightSource, (viewDir + Vector3.up * 0.5f).normalized, currentCamera) * 1000;
 
 		col /= col.grayscale;
@@ -124,7 +122,7 @@ public class Atmosphere : SkyComponent
 		float fSeaLevel = seaLevel * 1000f;
 		float fFogginess = Mathf.Exp(foggyness) - 1f;
 
-		int num = 2;
+		int sampleCount = 2;
 		float _Kr	= 0.0025f * Mathf.Pow(2, rayleighScattering - 1);
 		float _Km	= 0.0015f * Mathf.Pow(2, mieScattering - 1);
 
@@ -161,7 +159,7 @@ public class Atmosphere : SkyComponent
 		float fStartDepth = Mathf.Exp(fInvScaleDivScaleDepth * (currentCamera.transform.position.y - fSeaLevel));
 		float fStartAngle = fStartDepth * ExpScale(vStart.y);
 
-		float fSampleLength = height / num;
+		float fSampleLength = height / sampleCount;
 		float fScaledLength = fSampleLength * fInvScale;
 		Vector3 vSample = vStart * fSampleLength;
 
@@ -170,7 +168,7 @@ public class Atmosphere : SkyComponent
 
 		Vector3 result = Vector3.zero;
 
-		for(int i = 0; i < num; i++)
+		for(int i = 0; i < sampleCount; i++)
 		{
 			float fHeight = vSampleScaled.magnitude;
 			float fDepth = Mathf.Exp(fInvScaleDivScaleDepth * (fInnerRadius - fHeight));
