@@ -67,11 +67,11 @@ public class VolumetricParticleCloud : MonoBehaviour
 	{
 		int particleCount = GetComponent<ParticleSystem>().particleCount;
 
-		Vector3 locSize = Vector3.one;
-		locSize.x = locSize.x / Mathf.Max(this.size.x, 0.0001f);
-		locSize.y = locSize.y / Mathf.Max(this.size.y, 0.0001f);
-		locSize.z = locSize.z / Mathf.Max(this.size.z, 0.0001f);
-		locSize *= resolution;
+		Vector3 illuminationScale = Vector3.one;
+		illuminationScale.x = illuminationScale.x / Mathf.Max(this.size.x, 0.0001f);
+		illuminationScale.y = illuminationScale.y / Mathf.Max(this.size.y, 0.0001f);
+		illuminationScale.z = illuminationScale.z / Mathf.Max(this.size.z, 0.0001f);
+		illuminationScale *= resolution;
 
 		int arrayLimit = resolution;
 
@@ -80,7 +80,7 @@ public class VolumetricParticleCloud : MonoBehaviour
 		for(int i = 0; i < particleCount; i++)
 		{
 			Vector3 position = particles[i].position - minPosition;
-			position.Scale(locSize);
+			position.Scale(illuminationScale);
 
 			int nearX = (int)position.x;
 			int farX;
@@ -161,10 +161,9 @@ public class VolumetricParticleCloud : MonoBehaviour
 
 			float distance = d0 * oneMinusFractZ + d1 * fractZ;
 
-			Color midColor = new Color(1.0f, 0.7f, 0.3f, 1.0f);
-			midColor = illuminatingLight.color * illuminatingLight.intensity;
+			Color midColor = illuminatingLight.color * illuminatingLight.intensity;
 			
-			Color originalColor = (Color)particles[i].color;
+			Color originalColor = particles[i].color;
 
 			midColor *= Mathf.Clamp01(Mathf.Exp(-distance));
 
@@ -221,20 +220,19 @@ public class VolumetricParticleCloud : MonoBehaviour
 		}
 
 		// A flat cloud or a single particle has no extent along an axis; a tiny one keeps the scale finite.
-		Vector3 averageSize = new Vector3(1f / Mathf.Max(size.x, 0.0001f), 1f / Mathf.Max(size.y, 0.0001f), 1f / Mathf.Max(size.z, 0.0001f));
+		Vector3 densityScale = new Vector3(1f / Mathf.Max(size.x, 0.0001f), 1f / Mathf.Max(size.y, 0.0001f), 1f / Mathf.Max(size.z, 0.0001f));
 		float alphaMult = 1f / particleCount / 255f * resolution * resolution;
 
-		averageSize *= (resolution - 1);
+		densityScale *= (resolution - 1);
 
 		for(int i = 0; i < particleCount; i++)
 		{
 			Vector3 position = particles[i].position - minPosition;
-			position.Scale(averageSize);
+			position.Scale(densityScale);
 
-			Vector3 positionCube = position;
-			int x = (int)positionCube.x;
-			int y = (int)positionCube.y;
-			int z = (int)positionCube.z;
+			int x = (int)position.x;
+			int y = (int)position.y;
+			int z = (int)position.z;
 
 			densityArray[x,y,z] += particles[i].color.a * alphaMult;
 		}
@@ -322,7 +320,7 @@ public class VolumetricParticleCloud : MonoBehaviour
 
 		Vector3 sourcePosition = Vector3.zero;
 		
-		Vector3 cubeSize = new Vector3(1f / occludingCloud.size.x, 1f / occludingCloud.size.y, 1f / occludingCloud.size.z);
+		Vector3 inverseSize = new Vector3(1f / occludingCloud.size.x, 1f / occludingCloud.size.y, 1f / occludingCloud.size.z);
 
 		Vector3 lightForward = -illuminatingLight.transform.forward;
 
@@ -362,9 +360,9 @@ public class VolumetricParticleCloud : MonoBehaviour
 						
 						Vector3 scaledPosition = pos - occludingCloud.minPosition;
 
-						scaledPosition.x = scaledPosition.x * cubeSize.x;
-						scaledPosition.y = scaledPosition.y * cubeSize.y;
-						scaledPosition.z = scaledPosition.z * cubeSize.z;
+						scaledPosition.x = scaledPosition.x * inverseSize.x;
+						scaledPosition.y = scaledPosition.y * inverseSize.y;
+						scaledPosition.z = scaledPosition.z * inverseSize.z;
 
 						scaledPosition *= (occludingCloud.resolution - 1);
 
