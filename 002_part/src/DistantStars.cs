@@ -44,7 +44,7 @@ public class DistantStar
 
 	public Quaternion GetRotation ()
 	{
-		return Quaternion.Euler(-(float)horizontalCoordinates.Elevation, (float)horizontalCoordinates.Azimuth, 0);
+		return Quaternion.Euler(-horizontalCoordinates.Elevation, horizontalCoordinates.Azimuth, 0);
 	}
 
 	public void UpdateHorizontalCoordinates(GeoCoordinates observerPosition, UniversalTime localTime)

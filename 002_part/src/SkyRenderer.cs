@@ -69,7 +69,7 @@ public class SkyRenderer : MonoBehaviour
                 break;
         }
         
-        camerasInternal.RemoveAll(obj => (obj == null ? true : !obj));
+        camerasInternal.RemoveAll(obj => !obj);
 
         RenderSkyForCameras(camerasInternal);
     }
