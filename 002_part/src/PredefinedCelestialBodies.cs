@@ -26,17 +26,17 @@ public class PredefinedCelestialBodies : NearCelestialBody
                     double latRad = geoCoordinates.latitude * deg2Rad;
                     double geomMeanLongSun = (280.46646 + jCent * (36000.76983 + 0.0003032 * jCent)) % 360d;
                     double geomMeanAnomSun = 357.52911 + jCent * (35999.05029 - 0.0001537 * jCent);
-                    double eccOrbith = 0.016708634 - jCent * (0.000042037 + 0.0000001267 * jCent);
+                    double orbitEccentricity = 0.016708634 - jCent * (0.000042037 + 0.0000001267 * jCent);
                     double meanObliqEcliptic = 23d + (26d + ((21.448 + jCent * (46.815 + jCent * (0.00059 - jCent * (0.001813)))) / 60d)) / 60d;
                     double obliqCor = meanObliqEcliptic + 0.00256 * Math.Cos(deg2Rad * (125.04 - 1934.136 * jCent));
                     double varY = Math.Tan(deg2Rad * (obliqCor / 2)) * Math.Tan(deg2Rad * obliqCor / 2);
-                    double geomMeanAnomSun0 = geomMeanAnomSun * deg2Rad;
-                    double geomMeanLongSun0 = geomMeanLongSun * deg2Rad;
-                    double eqOfTime = 4 * rad2Deg * (varY * Math.Sin(2 * geomMeanLongSun0)
-                        - 2 * eccOrbith * Math.Sin(geomMeanAnomSun0)
-                        + 4 * eccOrbith * varY * Math.Sin(geomMeanAnomSun0) * Math.Cos(2 * geomMeanLongSun0)
-                        - 0.5 * varY * varY * Math.Sin(4 * geomMeanLongSun0)
-                        - 1.25 * eccOrbith * eccOrbith * Math.Sin(2 * geomMeanAnomSun0));
+                    double geomMeanAnomSunRad = geomMeanAnomSun * deg2Rad;
+                    double geomMeanLongSunRad = geomMeanLongSun * deg2Rad;
+                    double eqOfTime = 4 * rad2Deg * (varY * Math.Sin(2 * geomMeanLongSunRad)
+                        - 2 * orbitEccentricity * Math.Sin(geomMeanAnomSunRad)
+                        + 4 * orbitEccentricity * varY * Math.Sin(geomMeanAnomSunRad) * Math.Cos(2 * geomMeanLongSunRad)
+                        - 0.5 * varY * varY * Math.Sin(4 * geomMeanLongSunRad)
+                        - 1.25 * orbitEccentricity * orbitEccentricity * Math.Sin(2 * geomMeanAnomSunRad));
                     double trueSolarTime = (dayFrac * 1440d + eqOfTime + 4 * geoCoordinates.longitude - 60 * geoCoordinates.timeZone) % 1440;
                     double sunEqOfCtr = Math.Sin(deg2Rad*geomMeanAnomSun)*(1.914602-jCent*(0.004817+0.000014*jCent))+Math.Sin(deg2Rad*2*geomMeanAnomSun)*(0.019993-0.000101*jCent)+Math.Sin(deg2Rad*3*geomMeanAnomSun)*(0.000289);
                     double sunTrueLong = geomMeanLongSun + sunEqOfCtr;
@@ -60,8 +60,8 @@ public class PredefinedCelestialBodies : NearCelestialBody
                     double sidRotation = 2.0 * Math.PI * NormalizeTo01((jd - 2451562.2) / 27.55454988);
                     double nodesRotation = 2.0 * Math.PI * NormalizeTo01((jd - 2451565.2) / 27.212220817);
                     double orbitalInclination = 5.1 * Math.Sin(nodesRotation);
-                    double orbitlPhi = NormalizeTo01((jd - 2451555.8) / 27.321582241);
-                    double eLongitude = 360.0 * orbitlPhi + 6.3 * Math.Sin(sidRotation) + 1.3 * Math.Sin(2.0 * synPhase - sidRotation) + 0.7 * Math.Sin(2.0 * synPhase);
+                    double orbitalPhi = NormalizeTo01((jd - 2451555.8) / 27.321582241);
+                    double eLongitude = 360.0 * orbitalPhi + 6.3 * Math.Sin(sidRotation) + 1.3 * Math.Sin(2.0 * synPhase - sidRotation) + 0.7 * Math.Sin(2.0 * synPhase);
 
                     double declination;
                     double rightAsc;
