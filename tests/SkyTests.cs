@@ -317,6 +317,10 @@ public class SkyTests
         sky.localTime = At("2026-06-21T00:00");
         Host.Frame();
         Assert.Equal(0f, sun.GetComponent<Light>().color.grayscale);
+
+        sky.localTime = At("2026-12-21T00:00");
+        Host.Frame();
+        Assert.Equal(0f, sun.GetComponent<Light>().color.grayscale);
     }
 
     [Theory]

@@ -104,7 +104,8 @@ public class Atmosphere : SkyComponent
 		Color col = GetLightColor(skyRenderer, lightSource, viewDir, currentCamera);
 		col += GetLightColor(skyRenderer, lightSource, (viewDir + Vector3.up * 0.5f).normalized, currentCamera) * 1000;
 
-		col /= col.grayscale;
+		if(col.grayscale > 0)
+			col /= col.grayscale;
 
 		return col;
 	}
